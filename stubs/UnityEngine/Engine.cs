@@ -191,7 +191,7 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour b in Behaviours())
             {
-                if (b.started && b.enabled && !b.destroyed && b.gameObject.activeInHierarchy)
+                if (b.started && b.enabled && b.gameObject.activeInHierarchy)
                 {
                     Call(b, message);
                 }
