@@ -34,8 +34,9 @@ public class PauseMenu : MonoBehaviour
     }
     public void ResumeGame()
     {
-        // Hide pause menu
+        // Hide pause menu and settings menu
         pauseMenu.SetActive(false);
+        settingsPanel.SetActive(false);
 
         // Unfreeze time
         Time.timeScale = 1f;

@@ -39,7 +39,7 @@ public class StageHazards : MonoBehaviour
         
         SpawnHazard();
 
-        // A new cycle starts only after the wait, so one spawn is pending at a time. The chain
+        // A new cycle starts right after the spawn, so its warning may still be showing. The chain
         // stops when this component is destroyed.
         StartCoroutine(SpawnHazardCoroutine());
     }
@@ -66,17 +66,21 @@ public class StageHazards : MonoBehaviour
 
     private IEnumerator DisplayWarning()
     {
+        // Kept here, since a later cycle may overwrite the fields before this hazard drops
+        Vector2 dropPos = spawnPos;
+        int dropIndex = hazardTypeIndex;
+
         // Viewport (0.5, 0.9) is centred and 90% up the screen. Only its y is used, so the warning
         // sits above the drop x.
         Vector3 camCenter = cam.ViewportToWorldPoint(new Vector3(0.5f, 0.9f, 0));
         
-        Vector3 warningPosition = new Vector3(spawnPos.x, camCenter.y, 0);
+        Vector3 warningPosition = new Vector3(dropPos.x, camCenter.y, 0);
         GameObject warningInstance = Instantiate(warning, warningPosition, warning.transform.rotation);
 
         yield return new WaitForSeconds(warningDisplayTime);
         
         Destroy(warningInstance);
-        Instantiate(hazards[hazardTypeIndex], spawnPos, hazards[hazardTypeIndex].transform.rotation);
+        Instantiate(hazards[dropIndex], dropPos, hazards[dropIndex].transform.rotation);
     }
 
     private float ChooseDropLocation()

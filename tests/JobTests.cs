@@ -380,6 +380,12 @@ public class JobTests
         Assert.False(Find("PausePanel").activeSelf);
         Assert.True(Find("SettingsPanel").activeSelf);
         Assert.True(PauseMenu.isPaused);
+        Host.Run("1 Escape");
+        Assert.False(Find("SettingsPanel").activeSelf);
+        Assert.Equal(1, Time.timeScale);
+
+        Host.Run("1 Escape");
+        Host.Run("1 click=PauseMenu.GoToSettingsMenu");
         Host.Run("1 click=PauseMenu.GoToMainMenu");
         Assert.Equal(1, Time.timeScale);
         Assert.False(PauseMenu.isPaused);
